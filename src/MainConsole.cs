@@ -22,10 +22,11 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
 
         public static void Main(string[] args)
         {
-            // With no arguments the usage text is printed, and Run still goes on to execute.
+            // With no arguments the usage text is printed and the program stops.
             if(args.Length == 0)
             {
                 PrintUsage();
+                return;
             }
 
             MainConsole console = new MainConsole();
@@ -101,9 +102,10 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
                             break;
 
                         // An unknown option prints usage and stops parsing, and the options after
-                        // it are never read. The error flag is not set, so generation still runs.
+                        // it are never read. The error flag is set, so nothing is generated.
                         default:
                             MainConsole.PrintUsage();
+                            this.errors = true;
                             return;
                     }
                 }
@@ -206,12 +208,13 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
                     }
 
                     // After the file pass the folders are empty, so each is removed. A parent
-                    // deleted with Delete(true) takes its children along, so Exists is checked
-                    // before later entries in the list.
+                    // deleted with Delete(true) takes its children along, so each later entry is
+                    // refreshed and its Exists checked.
                     foreach (System.IO.DirectoryInfo folder in outputDir.GetDirectories("*", System.IO.SearchOption.AllDirectories))
                     {
                         if((folder.ToString() != outputDir.ToString()))
                         {
+                            folder.Refresh();
                             if(folder.Exists)
                             {
                                 folder.Delete(true);
@@ -231,8 +234,7 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
                         string winFormsGuid = Guid.NewGuid().ToString().ToUpper();
 
                         Console.WriteLine("Generating objects for each table in the database...");
-                        // Tables are read from the database object just made, which holds only its
-                        // name from the open connection.
+                        // The database object just made reads its tables through its server.
                         foreach (Table table in database.Tables)
                         {
                             Console.WriteLine("Table: " + table.Name);

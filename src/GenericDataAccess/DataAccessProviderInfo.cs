@@ -1,0 +1,12 @@
+namespace MyCodeWeaver.GenericDataAccess
+{
+    public class DataAccessProviderInfo
+    {
+        public DataAccessProviderInfo(DataProviderType providerType)
+        {
+            this.ProviderType = providerType;
+        }
+
+        public DataProviderType ProviderType { get; }
+    }
+}

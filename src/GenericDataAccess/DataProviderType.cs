@@ -1,0 +1,9 @@
+namespace MyCodeWeaver.GenericDataAccess
+{
+    public enum DataProviderType
+    {
+        SqlServer,
+        MySql,
+        PostgresSql
+    }
+}
