@@ -8,7 +8,7 @@ namespace MyCodeWeaver.DatabaseStructure
 
         public string Name { get; set; }
 
-        public Server Server { get; internal set; }
+        internal Server Server { get; set; }
 
         /// <summary>
         /// The base tables of this database, read through its server the first time they are asked for.
