@@ -11,7 +11,7 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
         string inputFolder = string.Empty, outputFolder = string.Empty,
                 connectionString = string.Empty, providerType = string.Empty, frameworkType = string.Empty;
 
-        DataAccessProviderInfo providerInfo;
+        DataAccessProviderInfo providerInfo = new DataAccessProviderInfo(DataProviderType.SqlServer);
         bool errors = false;
         System.Version codeVersion;
         bool advancedAlign;
@@ -35,7 +35,17 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
 
         void Run(string[] args)
         {
-            this.GetInputValues(args);
+            // An option given last with no value, or a -v value that is no version, throws while
+            // the arguments are read; it prints usage and sets the error flag.
+            try
+            {
+                this.GetInputValues(args);
+            }
+            catch(Exception)
+            {
+                MainConsole.PrintUsage();
+                this.errors = true;
+            }
 
             if(!this.errors)
             {
@@ -55,8 +65,8 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
         void GetInputValues(string[] args)
         {
             // Each option reads its value from the next argument, so an option given last with no
-            // value throws IndexOutOfRangeException. The value's index is not skipped, but values
-            // without a leading dash are ignored by the check below.
+            // value throws IndexOutOfRangeException, which Run reports. The value's index is not
+            // skipped, but values without a leading dash are ignored by the check below.
             for(int i = 0; i < args.Length; i++)
             {
                 String option = args[i];
@@ -114,7 +124,7 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
 
         /// <summary>
         /// An unrecognised provider name falls back to SQL Server. If -db is never given,
-        /// providerInfo stays null.
+        /// providerInfo keeps its SQL Server default.
         /// </summary>
         void ProcessDatabaseType()
         {
@@ -174,12 +184,14 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
         {
             bool success = false;
 
-            // The factory needs the provider chosen through -db.
+            // The factory needs the provider chosen through -db. A connection string that the
+            // provider rejects throws when it is set, and is reported like a failed connection.
             DataAccessProviderFactory factory = new DataAccessProviderFactory(this.providerInfo.ProviderType);
-            IDbConnection connection = factory.CreateConnection(this.connectionString);
+            IDbConnection connection = null;
 
             try
             {
+                connection = factory.CreateConnection(this.connectionString);
                 connection.Open();
                 Console.WriteLine("Connection Successful...");
 
@@ -275,8 +287,8 @@ namespace MyCodeWeaver.MyCodeWeaverConsole
             finally
             {
                 // The connection is closed whether generation succeeded or an exception was
-                // caught, provided it got past being closed.
-                if(connection.State != ConnectionState.Closed)
+                // caught, provided it was made and is not closed.
+                if(connection != null && connection.State != ConnectionState.Closed)
                     connection.Close();
             }
 

@@ -62,6 +62,8 @@ namespace MyCodeWeaver.Tests
             Assert.Contains("SQL Server", printed);
             Assert.DoesNotContain("Connection Successful...", printed);
             Assert.True(File.Exists(this.kept));
+            // Without -db the provider is SQL Server, which rejects a PostgreSQL keyword.
+            Assert.Contains("Keyword not supported: 'host'.", this.Run("-i", this.input, "-o", this.output, "-c", Postgres));
         }
 
         [Fact]
@@ -70,10 +72,13 @@ namespace MyCodeWeaver.Tests
             Assert.StartsWith("Usage:", this.Run());
         }
 
-        [Fact]
-        public void UnknownOptionPrintsUsageAndGeneratesNothing()
+        [Theory]
+        [InlineData("-x")]
+        [InlineData("-v")]
+        [InlineData("-v", "2")]
+        public void UnknownOrIncompleteOptionPrintsUsageAndGeneratesNothing(params string[] last)
         {
-            string printed = this.Run("-i", this.input, "-o", this.output, "-c", MariaDb, "-db", "MySQL", "-x");
+            string printed = this.Run(new[] { "-i", this.input, "-o", this.output, "-c", MariaDb, "-db", "MySQL" }.Concat(last).ToArray());
 
             Assert.Contains("Usage:", printed);
             Assert.DoesNotContain("Connection Successful...", printed);
